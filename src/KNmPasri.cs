@@ -460,6 +460,8 @@ namespace KNmPasriBD
 
             // DBNull is sent as a single empty-string element; any other value that is not an
             // object[] fails the cast and is reported from the general catch.
+            try
+            {
             if (pDataIN is DBNull)
             {
                 methodparam = new object[1];
@@ -470,8 +472,6 @@ namespace KNmPasriBD
 
             // Generic never reconnects; every connection failure and timeout becomes a
             // COMException with the inactivity message.
-            try
-            {
                 object[] pDataOUTm;
 
                 int i = (int)com.Generic(methodparam, out pDataOUTm);

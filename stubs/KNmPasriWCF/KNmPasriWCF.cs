@@ -18,16 +18,10 @@ namespace KNmPasriWCF
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Registrar("ProgramLogin", (object)pDataIN);
-            if (pDataIN == null || pDataIN.Length == 0 || "".Equals(pDataIN[0] ?? ""))
-            {
-                pDataOUT = new object[0];
-                pStError = "Usuario requerido";
-                return 1;
-            }
-            usuario = pDataIN;
-            pDataOUT = pDataIN;
-            pStError = "";
-            return 0;
+            int resultado = Devolver(pDataIN, "Usuario requerido", out pDataOUT, out pStError);
+            if (resultado == 0)
+                usuario = pDataIN;
+            return resultado;
         }
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
@@ -72,15 +66,7 @@ namespace KNmPasriWCF
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             Registrar("EjecutarSQL", (object)pDataIN);
-            if (pDataIN == null || pDataIN.Length == 0 || "".Equals(pDataIN[0] ?? ""))
-            {
-                pDataOUT = new object[0];
-                pStError = "Sentencia SQL vacia";
-                return 1;
-            }
-            pDataOUT = pDataIN;
-            pStError = "";
-            return 0;
+            return Devolver(pDataIN, "Sentencia SQL vacia", out pDataOUT, out pStError);
         }
 
         public object AS_GetProviderNames()
@@ -140,6 +126,15 @@ namespace KNmPasriWCF
             Console.WriteLine(operacion + "(" + string.Join(", ", argumentos.Select(Texto)) + ")");
             if (operacion != "ProgramLogin" && usuario == null)
                 throw new FaultException("Sesion sin ProgramLogin");
+        }
+
+        // A first element null or "" returns 1 with the error and no data; else 0 with the data back.
+        private static int Devolver(object[] pDataIN, string error, out object[] pDataOUT, out string pStError)
+        {
+            bool vacio = pDataIN == null || pDataIN.Length == 0 || "".Equals(pDataIN[0] ?? "");
+            pDataOUT = vacio ? new object[0] : pDataIN;
+            pStError = vacio ? error : "";
+            return vacio ? 1 : 0;
         }
 
         private static string Texto(object valor)

@@ -70,11 +70,11 @@ namespace KNmPasriBD
             this.Set_Appserver(g_valueA, g_valueB);
 
             //inicializa parametro de usuario
-            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
             {
-                // Only a return of 1 counts as failure here; ProgramLogin itself returns 0 after a
-                // communication or timeout failure, so a second loss of connection during relogin
-                // passes silently and the retry that follows runs on whatever channel was built.
+                // ProgramLogin returns 0 with the boxed output 0 after a communication or timeout
+                // failure, so that output counts as failure too and the retry never runs without
+                // a session.
                 throw new COMException(g_Txterror);
             }
         }
@@ -83,14 +83,18 @@ namespace KNmPasriBD
         #region Metodo Set para evitar Switch on
 
         /// <summary>
-        /// Each call replaces com with a new channel without closing the previous one; both values
-        /// are kept so a reconnect can reuse them.
+        /// Each call replaces com with a new channel and then aborts the previous one, since after a
+        /// lost connection it may still be Opened and Close on it would throw; both values are kept
+        /// so a reconnect can reuse them.
         /// </summary>
         public void Set_Appserver(String valueA, String valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            IKNmPasriWCF anterior = com;
             com = new ServiceWrapper<IKNmPasriWCF>(valueA, valueB).Channel;
+            if (anterior != null)
+                ((IClientChannel)anterior).Abort();
 
         }
         #endregion
@@ -688,8 +692,9 @@ namespace KNmPasriBD
         #region EjecutarSQL
 
         /// <summary>
-        /// Retries once after relogin on communication failure or timeout; a second failure escapes
-        /// the catch block without being wrapped as a COMException.
+        /// Retries once after relogin on communication failure or timeout; a failed relogin comes
+        /// back as a COMException, but a failure of the retry itself escapes the catch block
+        /// without being wrapped.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -753,8 +758,8 @@ namespace KNmPasriBD
         #region Dispose
         /// <summary>
         /// A faulted channel must be aborted, since Close on it throws; any other state closes
-        /// normally. Only the current channel is released, not any earlier one replaced by
-        /// Set_Appserver.
+        /// normally. Only the current channel is released here; Set_Appserver already aborted any
+        /// earlier one it replaced.
         /// </summary>
         public void Dispose()
         {

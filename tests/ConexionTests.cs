@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using System.ServiceModel;
 using KNmPasriBD;
 using Xunit;
 
@@ -42,7 +41,8 @@ public class ConexionTests
         Assert.Equal(0, datos);
         Assert.NotEmpty(error);
 
-        Assert.ThrowsAny<CommunicationException>(() => cliente.EjecutarSQL(new object[] { "SELECT 1" }, out _, out _));
+        // El nuevo login tambien pierde la conexion: falla sin reintentar la llamada.
+        Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "SELECT 1" }, out _, out _));
     }
 
     [Fact]

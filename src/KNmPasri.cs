@@ -48,7 +48,6 @@ namespace KNmPasriBD
         #region Eventos
 
         public KNmPasri()
-            : base()
         {
         }
 
@@ -416,9 +415,9 @@ namespace KNmPasriBD
                 object[] pDatain = (object[])p_data_in;
                 object[] pDataOUT;
 
-                // The result is cast from int to int; a return of 1 means login failure (see
-                // InicializaServer), and the error text comes back in p_txtError.
-                int i = (int)com.ProgramLogin(pDatain, out pDataOUT, out p_txtError);
+                // A return of 1 means login failure (see InicializaServer), and the error text
+                // comes back in p_txtError.
+                int i = com.ProgramLogin(pDatain, out pDataOUT, out p_txtError);
 
                 p_data_out = pDataOUT;
 
@@ -432,7 +431,7 @@ namespace KNmPasriBD
             catch (CommunicationException ex)
             {
                 // Handle the communication exception
-                p_data_out = (object)0;
+                p_data_out = 0;
                 // Connection failures do not throw: they return 0 with the exception text as the
                 // error and the boxed value 0 as output, so callers must check p_txtError and not
                 // just the return code.
@@ -442,7 +441,7 @@ namespace KNmPasriBD
             catch (TimeoutException ex)
             {
                 // Handle the timeout exception
-                p_data_out = (object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 0;
             }
@@ -478,7 +477,7 @@ namespace KNmPasriBD
             // COMException with the inactivity message.
                 object[] pDataOUTm;
 
-                int i = (int)com.Generic(methodparam, out pDataOUTm);
+                int i = com.Generic(methodparam, out pDataOUTm);
 
                 pDataOUT = pDataOUTm;
 
@@ -517,7 +516,7 @@ namespace KNmPasriBD
             {
                 // Any failure here is reported, never retried, so the caller must log in again
                 // itself.
-                return (DateTime)com.BuscarFechaServidor();
+                return com.BuscarFechaServidor();
 
             }
             catch (FaultException ex)
@@ -628,9 +627,7 @@ namespace KNmPasriBD
                 // general catch.
                 object[] methodparam = (object[])pDataIN;
 
-                int i = (int)com.GenerarRMT(methodparam);
-
-                return i;
+                return com.GenerarRMT(methodparam);
 
             }
             catch (FaultException ex)
@@ -704,9 +701,7 @@ namespace KNmPasriBD
 
                 object[] pDataOUTo;
 
-                int i;
-
-                i = (int)com.EjecutarSQL(methodparam, out pDataOUTo, out pStError);
+                int i = com.EjecutarSQL(methodparam, out pDataOUTo, out pStError);
 
                 pDataOUT = pDataOUTo;
 
@@ -727,7 +722,7 @@ namespace KNmPasriBD
                 // scope in this catch block.
                 object[] methodparam1 = (object[])pDataIN;
 
-                int i = (int)com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
+                int i = com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
 
                 pDataOUT = pDataOUT1;
 
@@ -741,7 +736,7 @@ namespace KNmPasriBD
                 object[] pDataOUT1;
                 object[] methodparam1 = (object[])pDataIN;
 
-                int i = (int)com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
+                int i = com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
 
                 pDataOUT = pDataOUT1;
 

@@ -475,11 +475,11 @@ namespace KNmPasriBD
 
             // Generic never reconnects; every connection failure and timeout becomes a
             // COMException with the inactivity message.
-                object[] pDataOUTm;
+                object[] arrDataOUT;
 
-                int i = com.Generic(methodparam, out pDataOUTm);
+                int i = com.Generic(methodparam, out arrDataOUT);
 
-                pDataOUT = pDataOUTm;
+                pDataOUT = arrDataOUT;
 
                 return i;
 
@@ -587,11 +587,11 @@ namespace KNmPasriBD
                 // The cast sits inside the try, so a non-array argument comes back as a
                 // COMException naming InvalidCastException.
                 object[] pDataIN = (object[])pArrPrograma;
-                object[] pDataOUTw;
+                object[] arrDataOUT;
 
-                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out pDataOUTw);
+                com.BuscarPathProgramaArreglo(pDataIN, pStParams, pStTipUsua, pStCodUsua, out arrDataOUT);
 
-                pDataOUT = pDataOUTw;
+                pDataOUT = arrDataOUT;
             }
             catch (FaultException ex)
             {
@@ -699,11 +699,11 @@ namespace KNmPasriBD
             {
                 object[] methodparam = (object[])pDataIN;
 
-                object[] pDataOUTo;
+                object[] arrDataOUT;
 
-                int i = com.EjecutarSQL(methodparam, out pDataOUTo, out pStError);
+                int i = com.EjecutarSQL(methodparam, out arrDataOUT, out pStError);
 
-                pDataOUT = pDataOUTo;
+                pDataOUT = arrDataOUT;
 
                 return i;
             }
@@ -717,14 +717,14 @@ namespace KNmPasriBD
                 // Handle the communication exception
                 this.InicializaServer();
 
-                object[] pDataOUT1;
+                object[] arrDataOUT;
                 // The input is cast again because the variables declared inside the try are not in
                 // scope in this catch block.
-                object[] methodparam1 = (object[])pDataIN;
+                object[] methodparam = (object[])pDataIN;
 
-                int i = com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
+                int i = com.EjecutarSQL(methodparam, out arrDataOUT, out pStError);
 
-                pDataOUT = pDataOUT1;
+                pDataOUT = arrDataOUT;
 
                 return i;
             }
@@ -733,12 +733,12 @@ namespace KNmPasriBD
                 // Handle the timeout exception
                 this.InicializaServer();
 
-                object[] pDataOUT1;
-                object[] methodparam1 = (object[])pDataIN;
+                object[] arrDataOUT;
+                object[] methodparam = (object[])pDataIN;
 
-                int i = com.EjecutarSQL(methodparam1, out pDataOUT1, out pStError);
+                int i = com.EjecutarSQL(methodparam, out arrDataOUT, out pStError);
 
-                pDataOUT = pDataOUT1;
+                pDataOUT = arrDataOUT;
 
                 return i;
             }

@@ -465,16 +465,16 @@ namespace KNmPasriBD
             // object[] fails the cast and is reported from the general catch.
             try
             {
-            if (pDataIN is DBNull)
-            {
-                methodparam = new object[1];
-                methodparam[0] = "";
-            }
-            else
-                methodparam = (object[])pDataIN;
+                if (pDataIN is DBNull)
+                {
+                    methodparam = new object[1];
+                    methodparam[0] = "";
+                }
+                else
+                    methodparam = (object[])pDataIN;
 
-            // Generic never reconnects; every connection failure and timeout becomes a
-            // COMException with the inactivity message.
+                // Generic never reconnects; every connection failure and timeout becomes a
+                // COMException with the inactivity message.
                 object[] arrDataOUT;
 
                 int i = com.Generic(methodparam, out arrDataOUT);
